@@ -3,14 +3,15 @@ using Aurora.View;
 using System;
 using System.Globalization;
 using System.Windows;
+using System.Windows.Data;
 
 namespace AuroraUIComponent.UIConverter
 {
-    public class TransBoolConverter : BoolConverter
+    public class TransBoolConverter : BoolConverter, IValueConverter
     {
         /// <summary>
-        /// Hides rather than overrides the base method, so it runs only when called through this
-        /// type; a string result is looked up as a text token.
+        /// The class declares IValueConverter itself, so a binding calls this method rather than the
+        /// base one; a string result is looked up as a text token.
         /// </summary>
         public new object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {

@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Collections.Specialized;
 using System.Windows.Media.Imaging;
 using System.Windows.Input;
-using AuroraUIComponent.Defines;
 
 namespace AuroraUIComponent.UserControls
 {

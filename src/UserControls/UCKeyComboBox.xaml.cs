@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
-using static AuroraUIComponent.Behaviors.TextBoxBehaviors;
 
 namespace AuroraUIComponent.UserControls
 {

@@ -1,7 +1,6 @@
 using AuroraUIComponent.UserControls.KeyValueBase;
 using System.Windows;
 using System.Windows.Controls;
-using static AuroraUIComponent.Behaviors.TextBoxBehaviors;
 
 namespace AuroraUIComponent.UserControls
 {

@@ -1,4 +1,3 @@
-using MahApps.Metro.IconPacks;
 using System;
 using System.Globalization;
 using System.Windows.Data;

@@ -8,7 +8,6 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
-using MahApps.Metro.IconPacks;
 using System.Collections.ObjectModel;
 using Aurora.Api;
 using System.Collections.Specialized;

@@ -1,4 +1,3 @@
-using MahApps.Metro.IconPacks;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;

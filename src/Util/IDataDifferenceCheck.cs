@@ -202,11 +202,11 @@ namespace AuroraUIComponent.Util
                     }
                     else if (i < orgList.Count())
                     {
-                        difference.Add(new DifferenceItem($"{prefix} #{i + 1}", org.ToString(), "Deleted"));
+                        difference.Add(new DifferenceItem($"{prefix} #{i + 1}", orgList[i].ToString(), "Deleted"));
                     }
                     else if (i < diffList.Count())
                     {
-                        difference.Add(new DifferenceItem($"{prefix} #{i + 1}", "Added", diff.ToString()));
+                        difference.Add(new DifferenceItem($"{prefix} #{i + 1}", "Added", diffList[i].ToString()));
                     }
                 }
                 return true;

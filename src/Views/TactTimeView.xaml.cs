@@ -1,7 +1,6 @@
 using Aurora;
 using Aurora.Api;
 using Aurora.View;
-using MahApps.Metro.IconPacks;
 using Microsoft.Win32;
 using OxyPlot;
 using System;

@@ -1,5 +1,4 @@
 using Aurora;
-using MahApps.Metro.Controls.Dialogs;
 using System;
 using System.Globalization;
 using System.Windows;
