@@ -479,7 +479,7 @@ namespace AuroraUIComponent.Sequence
                     // counts as one of them.
                     if (this.MaxLogCount <= 0 || line_cnt < this.MaxLogCount)
                     {
-                        CurLogFileName = last_file;
+                        CurLogFileName = Path.GetFileName(last_file);
                         create_file_name = false;
 
                         Log.W($"ReUse Exist File :: Log[{Name}] File[{CurLogFileName}] :: Start from Line[{line_cnt}]");

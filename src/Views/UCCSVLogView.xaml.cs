@@ -13,5 +13,13 @@ namespace AuroraUIComponent.Views
         {
             InitializeComponent();
         }
+
+        /// <summary>
+        /// Hands the new visibility to the view model, which then shows the live log.
+        /// </summary>
+        private void uc_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
+        {
+            (DataContext as UCCSVLogViewModel)?.CMD_VisibleChanged.Execute(e.NewValue);
+        }
     }
 }

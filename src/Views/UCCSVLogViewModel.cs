@@ -250,7 +250,7 @@ namespace AuroraUIComponent.Views
 
         /// <summary>
         /// A header starts a fresh table, so rows added before it are dropped; columns are named by
-        /// splitting on commas with no quote handling.
+        /// splitting on commas with no quote handling. A view showing the live log moves to it.
         /// </summary>
         private void AddHeader(string singleLine)
         {
@@ -268,6 +268,10 @@ namespace AuroraUIComponent.Views
                    foreach (var item in values)
                    {
                        CurrentLog.Columns.Add(item);
+                   }
+                   if (IsCurrentLogShowing)
+                   {
+                       UpdateView();
                    }
                }));
         }
@@ -288,6 +292,10 @@ namespace AuroraUIComponent.Views
                    if (CurrentLog == null)
                    {
                        CurrentLog = new DataTable();
+                       if (IsCurrentLogShowing)
+                       {
+                           UpdateView();
+                       }
                    }
 
                    string[] values = singleLine.Split(',');
