@@ -29,10 +29,11 @@ namespace AuroraUIComponent.UserControls.TabView
         private bool _EnableMenuChangebyUI;
         private ICommand _OnSelectionChanged;
         private bool _IsChangingTab;
+        private bool _IsChangingByMenu;
 
         /// <summary>
-        /// With enableMenuChangebyUI false, user clicks are reverted and only ChangeMenu can switch
-        /// tabs. onSelectionChanged receives the new index as an int.
+        /// With enableMenuChangebyUI false, user clicks are reverted; only ChangeMenu and the first
+        /// automatic selection switch tabs. onSelectionChanged receives the new index as an int.
         /// </summary>
         public UCTabControl(IAuroraEnvironment aurora, List<TabItemEx> tabList, bool enableMenuChangebyUI = true, ICommand onSelectionChanged = null)
         {
@@ -114,7 +115,9 @@ namespace AuroraUIComponent.UserControls.TabView
                 // SelectionChanged fires.
                 if (tabIndex >= 0 && TabList.Count > tabIndex && tabParent.SelectedIndex != tabIndex)
                 {
+                    _IsChangingByMenu = true;
                     tabParent.SelectedIndex = tabIndex;
+                    _IsChangingByMenu = false;
                 }
             });
         }
@@ -198,8 +201,8 @@ namespace AuroraUIComponent.UserControls.TabView
                 // The first selection has no removed item, so prevTabItem is null.
                 TabItem prevTabItem = (e.RemovedItems.Count > 0) ? e.RemovedItems[0] as TabItem : null;
 
-                // Tab 바꾸기 금지모드면 이전 TabItem으로 돌림
-                if (!_EnableMenuChangebyUI)
+                // Tab 바꾸기 금지모드면 사용자 클릭만 이전 TabItem으로 돌림 (ChangeMenu와 첫 자동 선택은 통과)
+                if (!_EnableMenuChangebyUI && !_IsChangingByMenu && prevTabItem != null)
                 { 
                     // The flag stops the SelectionChanged raised by the revert from being handled
                     // again.
