@@ -43,6 +43,48 @@ namespace AuroraUIComponent.Views
         {
 
         }
+
+        /// <summary>
+        /// Statistics of the tact values inside the window (a null bound is open), the tact in
+        /// milliseconds and the times as ticks.
+        /// </summary>
+        public unsafe void Calc(DateTime? st, DateTime? et)
+        {
+            var values = TactValues.Where(x => (st == null || x.Time >= st) && (et == null || x.Time <= et)).ToList();
+            double[] data = values.Select(x => x.Value.TotalMilliseconds).ToArray();
+            long[] time = values.Select(x => x.Time.Ticks).ToArray();
+            BasicStat stat = new BasicStat();
+            fixed (double* pData = data)
+            fixed (long* pTime = time)
+            {
+                stat.CalcBasicStat(data.Length, pData, pTime);
+                stat.CalcStartEndTime(time.Length, pTime);
+            }
+            N = stat.N;
+            Ave = stat.Ave;
+            Std = stat.Std;
+            Min = stat.Min;
+            Max = stat.Max;
+            Median = stat.Median;
+            P25 = stat.P25;
+            P75 = stat.P75;
+            Skew = stat.Skew;
+            Kur = stat.Kur;
+            Sum = stat.Sum;
+            Range = stat.Range;
+            Var = stat.Var;
+            VarN = stat.VarN;
+            StdN = stat.StdN;
+            Mode = stat.Mode;
+            IQR = stat.IQR;
+            IQR_Max = stat.IQR_Max;
+            IQR_Min = stat.IQR_Min;
+            IQR_LowerLimit = stat.IQR_LowerLimit;
+            IQR_UpperLimit = stat.IQR_UpperLimit;
+            Outlier = stat.Outlier;
+            MinMs = stat.MinMs;
+            MaxMs = stat.MaxMs;
+        }
     }
 
     public class TimeValue<T>
@@ -111,7 +153,7 @@ namespace AuroraUIComponent.Views
                 Temp = *(pDataBuf + i);
                 Temp *= Temp;
                 Temp2 += Temp;
-                Temp *= Temp;
+                Temp *= *(pDataBuf + i);
                 dSkewness += Temp;
                 Temp *= Temp;
 
@@ -130,11 +172,11 @@ namespace AuroraUIComponent.Views
             dStd = Math.Sqrt(Var);
             Std = dStd;
             Skew = (dSkewness / nNumData - 3.0 * dAverage * dStd * dStd - dAverage * dAverage * dAverage) / (dStd * dStd * dStd);
-            // Percentile index is rounded: for N = 10, P25 is element 3 (2.5 + 0.5), the Median is
-            // element 5 and P75 is element 8.
-            P25 = *(pDataBuf + (int)(nNumData * 0.25 + 0.5));
-            Median = *(pDataBuf + (int)(nNumData * 0.5 + 0.5));
-            P75 = *(pDataBuf + (int)(nNumData * 0.75 + 0.5));
+            // Percentile index is rounded over the positions 0 .. N - 1: for N = 10, P25 is element 2
+            // (2.25 + 0.5), the Median is element 5 and P75 is element 7; for N = 2 they are 0, 1, 1.
+            P25 = *(pDataBuf + (int)((nNumData - 1) * 0.25 + 0.5));
+            Median = *(pDataBuf + (int)((nNumData - 1) * 0.5 + 0.5));
+            P75 = *(pDataBuf + (int)((nNumData - 1) * 0.75 + 0.5));
             IQR = P75 - P25;
             // Tukey fences: with P25 = 10 and P75 = 20, IQR = 10 and the limits are -5 and 35.
             IQR_UpperLimit = P75 + IQR * 1.5;
