@@ -1,0 +1,11 @@
+namespace AuroraUIComponent.UserControls
+{
+    /// <summary>
+    /// Palette picked by the LedLightConverterCustom3 parameter.
+    /// </summary>
+    public enum eLEDColorType
+    {
+        RYG,
+        RGB,
+    }
+}
