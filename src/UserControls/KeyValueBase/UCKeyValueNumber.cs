@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Aurora.View;
+using AuroraUIComponent.UserControls.Dialog;
 using System.Windows;
 using System.Windows.Controls;
 using System.Globalization;
@@ -147,11 +147,11 @@ namespace AuroraUIComponent.UserControls.KeyValueBase
         /// </summary>
         protected void ShowNumberKeypad(TextBox text)
         {
-            WinKBDNumber wn;
+            WinCalculator wn;
 
-            wn = new WinKBDNumber
+            wn = new WinCalculator
             {
-                IsAllowPoint = DecimalPlaces == 0 ? false : true,
+                DecimalPlaces = DecimalPlaces,
                 IsAllowMinus = true,
                 Unit = Unit,
                 Value = Value.ToString(),
