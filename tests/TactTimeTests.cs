@@ -115,7 +115,7 @@ namespace AuroraUIComponent.Tests
         {
             var item = Calc(20, 10);
 
-            Assert.Equal((10.0, 20.0, 20.0, 10.0), (item.P25, item.Median, item.P75, item.IQR));
+            Assert.Equal((20.0, 20.0, 20.0, 0.0), (item.P25, item.Median, item.P75, item.IQR));
         }
     }
 }

@@ -172,11 +172,11 @@ namespace AuroraUIComponent.Views
             dStd = Math.Sqrt(Var);
             Std = dStd;
             Skew = (dSkewness / nNumData - 3.0 * dAverage * dStd * dStd - dAverage * dAverage * dAverage) / (dStd * dStd * dStd);
-            // Percentile index is rounded over the positions 0 .. N - 1: for N = 10, P25 is element 2
-            // (2.25 + 0.5), the Median is element 5 and P75 is element 7; for N = 2 they are 0, 1, 1.
-            P25 = *(pDataBuf + (int)((nNumData - 1) * 0.25 + 0.5));
-            Median = *(pDataBuf + (int)((nNumData - 1) * 0.5 + 0.5));
-            P75 = *(pDataBuf + (int)((nNumData - 1) * 0.75 + 0.5));
+            // Percentile index is rounded: for N = 10, P25 is element 3 (2.5 + 0.5), the Median is
+            // element 5 and P75 is element 8; for N = 2, P75 stays on the last element.
+            P25 = *(pDataBuf + (int)(nNumData * 0.25 + 0.5));
+            Median = *(pDataBuf + (int)(nNumData * 0.5 + 0.5));
+            P75 = *(pDataBuf + Math.Min((int)(nNumData * 0.75 + 0.5), nNumData - 1));
             IQR = P75 - P25;
             // Tukey fences: with P25 = 10 and P75 = 20, IQR = 10 and the limits are -5 and 35.
             IQR_UpperLimit = P75 + IQR * 1.5;
