@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Reactive.Linq;
 using System.Windows;
 using Aurora;
 using AuroraUIComponent.Sequence;
@@ -24,13 +26,18 @@ namespace AuroraUIComponent.Example
             var setting = new CsvLogSetting();
             setting.Items.Add(new CsvLogSetting.LogItem { Enable = true, Name = LogName, LogDir = "GlassInLog", Prefix = "GlassIn", MaxLogCount = 100 });
             env.Settings.Register(CsvLogSettingId, setting);
+            env.SequenceEntry.Register(ScreenShotSequenceId, new ScreenShotSequence().Builder());
+
+            // The window shows the log's folder, which is known once the sequence has opened its
+            // first file; BeginInvoke, as the sequence publishes while it holds its lock.
+            env.EventObservable.AsObservable(CsvLogSequence.EVENT_NOTIFY_LOG_FILE_CHANGED).Take(1).Subscribe(x => Dispatcher.BeginInvoke(() =>
+            {
+                var window = new MainWindow(env, new ScreenShotSequenceInit(env, ScreenShotSequenceId));
+                window.Closed += (s, a) => env.SequenceEntry[CsvLogSequenceId].Stop();
+                window.Show();
+            }));
             env.SequenceEntry.Register(CsvLogSequenceId, CsvLogSequence.Builder()).Start(null);
             CsvLogSequence.UpdateSetting(CsvLogSettingId);
-
-            env.SequenceEntry.Register(ScreenShotSequenceId, new ScreenShotSequence().Builder());
-            var window = new MainWindow(env, new ScreenShotSequenceInit(env, ScreenShotSequenceId));
-            window.Closed += (s, a) => env.SequenceEntry[CsvLogSequenceId].Stop();
-            window.Show();
         }
     }
 }

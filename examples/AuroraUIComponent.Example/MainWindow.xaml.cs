@@ -1,5 +1,3 @@
-using System;
-using System.Reactive.Linq;
 using System.Windows;
 using Aurora;
 using AuroraUIComponent.Sequence;
@@ -15,9 +13,7 @@ namespace AuroraUIComponent.Example
         {
             InitializeComponent();
             DataContext = screenShot;
-            // The log's folder is known once the sequence has opened its first file.
-            env.EventObservable.AsObservable(CsvLogSequence.EVENT_NOTIFY_LOG_FILE_CHANGED).Take(1).Subscribe(x =>
-                Dispatcher.Invoke(() => LogView.DataContext = new UCCSVLogViewModel(env, App.LogName, CsvLogSequence.GetFullFilePath(App.LogName, string.Empty))));
+            LogView.DataContext = new UCCSVLogViewModel(env, App.LogName, CsvLogSequence.GetFullFilePath(App.LogName, string.Empty));
         }
 
         private void LogGlass_Click(object sender, RoutedEventArgs e)
