@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Aurora;
 using Aurora.Api;
 using AuroraUIComponent.Sequence;
@@ -16,16 +15,6 @@ namespace AuroraUIComponent.Tests
         private readonly string _Dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "csvlog_" + Guid.NewGuid().ToString("N"))).FullName;
 
         public void Dispose() => Directory.Delete(_Dir, true);
-
-        private static void WaitFor(Func<bool> condition)
-        {
-            var until = DateTime.Now.AddSeconds(10);
-            while (!condition() && DateTime.Now < until)
-            {
-                Thread.Sleep(20);
-            }
-            Assert.True(condition());
-        }
 
         private CsvLogSequence.CsvLogItemEx OpenLog(int maxLogCount = -1, bool reUse = false)
         {
@@ -49,7 +38,7 @@ namespace AuroraUIComponent.Tests
 
             sequence.Start(null);
             CsvLogSequence.UpdateSetting("csv");
-            WaitFor(() => changes.Count > 0);
+            Wait.Until(() => changes.Count > 0);
 
             var (name, oldFile, newFile) = changes[0];
             Assert.Equal(("glass", string.Empty), (name, oldFile));
@@ -59,7 +48,7 @@ namespace AuroraUIComponent.Tests
             Assert.Throws<IOException>(() => new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose());
 
             sequence.Stop();
-            WaitFor(() => sequence.RunState == SequenceRunState.End);
+            Wait.Until(() => sequence.RunState == SequenceRunState.End);
             new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
         }
 

@@ -41,12 +41,7 @@ namespace AuroraUIComponent.Tests
 
         private static void WaitForEnd(ISequence sequence)
         {
-            var until = DateTime.Now.AddSeconds(10);
-            while (sequence.RunState != SequenceRunState.End && DateTime.Now < until)
-            {
-                Thread.Sleep(20);
-            }
-            Assert.Equal(SequenceRunState.End, sequence.RunState);
+            Wait.Until(() => sequence.RunState == SequenceRunState.End);
         }
 
         [Fact]
