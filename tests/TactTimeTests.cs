@@ -83,6 +83,21 @@ namespace AuroraUIComponent.Tests
         }
 
         [Fact]
+        public void WindowLeavingANameOneSampleKeepsTheOtherRows()
+        {
+            var vm = Started(x =>
+            {
+                x.UseStartTime1 = x.UseEndTime1 = true;
+                x.StartTime1 = At(3);
+                x.EndTime1 = At(4);
+            });
+
+            var rows = vm.StatData.ToDictionary(x => x.Name, x => x.LogItem1);
+            Assert.Equal((2.0, 270.0), (rows["Load"].N, rows["Load"].Ave));
+            Assert.Equal((1.0, 0.0), (rows["Unload"].N, rows["Unload"].Ave));
+        }
+
+        [Fact]
         public void FilterMatchesNameIgnoringCaseAndEmptyRestores()
         {
             var vm = Started();

@@ -53,12 +53,16 @@ namespace AuroraUIComponent.Views
             var values = TactValues.Where(x => (st == null || x.Time >= st) && (et == null || x.Time <= et)).ToList();
             double[] data = values.Select(x => x.Value.TotalMilliseconds).ToArray();
             long[] time = values.Select(x => x.Time.Ticks).ToArray();
-            BasicStat stat = new BasicStat();
-            fixed (double* pData = data)
-            fixed (long* pTime = time)
+            // BasicStat needs two samples; with fewer, only N is shown and the rest stays zero.
+            BasicStat stat = new BasicStat { N = data.Length };
+            if (data.Length >= 2)
             {
-                stat.CalcBasicStat(data.Length, pData, pTime);
-                stat.CalcStartEndTime(time.Length, pTime);
+                fixed (double* pData = data)
+                fixed (long* pTime = time)
+                {
+                    stat.CalcBasicStat(data.Length, pData, pTime);
+                    stat.CalcStartEndTime(time.Length, pTime);
+                }
             }
             N = stat.N;
             Ave = stat.Ave;
