@@ -36,8 +36,8 @@ namespace AuroraUIComponent.Example
                 window.Closed += (s, a) => env.SequenceEntry[CsvLogSequenceId].Stop();
                 window.Show();
             }));
-            env.SequenceEntry.Register(CsvLogSequenceId, CsvLogSequence.Builder()).Start(null);
             CsvLogSequence.UpdateSetting(CsvLogSettingId);
+            env.SequenceEntry.Register(CsvLogSequenceId, CsvLogSequence.Builder()).Start(null);
         }
     }
 }

@@ -185,10 +185,8 @@ namespace AuroraUIComponent.Views
                 }
                 else
                 {
-                    // ReadCsv fills FileLog through the dispatcher asynchronously, so ViewLog here
-                    // may still hold the previously loaded file until the next update.
+                    // ReadCsv fills FileLog through the dispatcher and shows it once it is read.
                     ReadCsv(Path.Combine(LogDir, SelectedFile));
-                    ViewLog = FileLog;
                 }
             }
             else
@@ -276,8 +274,8 @@ namespace AuroraUIComponent.Views
                }));
         }
         /// <summary>
-        /// If no header has arrived, the table has no columns and adding a row with values will
-        /// throw inside the dispatcher callback.
+        /// If no header has arrived (the view was made after it, or the file was reused), the
+        /// table is made from the first row, with unnamed columns.
         /// </summary>
         private void AddLine(string singleLine)
         {
@@ -289,19 +287,24 @@ namespace AuroraUIComponent.Views
                        return;
                    }
 
-                   if (CurrentLog == null)
+                   bool isNewTable = CurrentLog == null;
+                   if (isNewTable)
                    {
                        CurrentLog = new DataTable();
-                       if (IsCurrentLogShowing)
-                       {
-                           UpdateView();
-                       }
                    }
 
                    string[] values = singleLine.Split(',');
-                   // A line with more fields than columns throws; a shorter line leaves the
-                   // remaining cells null.
+                   // Columns missing for this line's fields are added before it; a shorter line
+                   // leaves the remaining cells null.
+                   for (int i = CurrentLog.Columns.Count; i < values.Length; i++)
+                   {
+                       CurrentLog.Columns.Add();
+                   }
                    CurrentLog.Rows.Add(values);
+                   if (isNewTable && IsCurrentLogShowing)
+                   {
+                       UpdateView();
+                   }
                }));
         }
 
@@ -327,7 +330,7 @@ namespace AuroraUIComponent.Views
 
                     DataTable tempDt = new DataTable();
 
-                    using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                    using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                     using (StreamReader reader = new StreamReader(fs))
                     {
                         string headerLine = reader.ReadLine();
@@ -373,6 +376,10 @@ namespace AuroraUIComponent.Views
                     }
 
                     FileLog = tempDt;
+                    if (SelectedFile == Path.GetFileName(filePath))
+                    {
+                        ViewLog = FileLog;
+                    }
                 }));
             }
             catch (IOException ex)
