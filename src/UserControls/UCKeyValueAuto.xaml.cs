@@ -98,13 +98,14 @@ namespace AuroraUIComponent.UserControls
 				Source = this
 			};
 
-			// The int editor skips DecimalPlaces and keeps its own setting.
-			if (prop != DecimalPlacesProperty)
-                UCKeyValueInt.SetBinding(prop, binding);
-
+			// DecimalPlaces reaches only the double editor; the int editor keeps its own setting.
 			UCKeyValueDouble.SetBinding(prop, binding);
-			UCKeyValueString.SetBinding(prop, binding);
-			UCKeyValueBool.SetBinding(prop, binding);
+			if (prop != DecimalPlacesProperty)
+			{
+				UCKeyValueInt.SetBinding(prop, binding);
+				UCKeyValueString.SetBinding(prop, binding);
+				UCKeyValueBool.SetBinding(prop, binding);
+			}
 		}
 
 		public UCKeyValueAuto()

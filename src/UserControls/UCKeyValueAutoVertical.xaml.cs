@@ -89,16 +89,15 @@ namespace AuroraUIComponent.UserControls
             // bound to the property of the same name on this control.
             Binding b = new Binding(prop.ToString());
             b.Source = this;
-            // The int view keeps its own decimal places instead of following this control's
-            // DecimalPlaces.
+            // Only the double view follows this control's DecimalPlaces; the int view keeps its
+            // own decimal places.
+            this.UCKeyValueDouble.SetBinding(prop, b);
             if (prop != DecimalPlacesProperty)
             {
                 this.UCKeyValueInt.SetBinding(prop, b);
+                this.UCKeyValueString.SetBinding(prop, b);
+                this.UCKeyValueBool.SetBinding(prop, b);
             }
-            
-            this.UCKeyValueDouble.SetBinding(prop, b);
-            this.UCKeyValueString.SetBinding(prop, b);
-            this.UCKeyValueBool.SetBinding(prop, b);
             
         }
 

@@ -230,7 +230,7 @@ namespace AuroraUIComponent.UserControls
         /// Minimum is checked first. The early return skips the Maximum check once the value has
         /// been raised to Minimum.
         /// </summary>
-        private void CoerceValue2Bounds(ref decimal value)
+        protected override void CoerceValue2Bounds(ref decimal value)
         {
             if (value < Minimum)
             {

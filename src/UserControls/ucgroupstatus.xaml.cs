@@ -166,6 +166,7 @@ namespace AuroraUIComponent.UserControls
             }
 
             gridTitle.ColumnDefinitions.Clear();
+            gridTitle.Children.Clear();
 
             for (int i=0; i<Titles.Count; i++)
             {

@@ -171,7 +171,7 @@ namespace AuroraUIComponent.UserControls.KeyValueBase
 
         protected abstract void ChangeThousandSeparator(decimal value);
 
-        private void CoerceValue2Bounds(ref decimal value)
+        protected virtual void CoerceValue2Bounds(ref decimal value)
         {
         }
 
