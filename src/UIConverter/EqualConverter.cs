@@ -45,7 +45,7 @@ namespace AuroraUIComponent.UIConverter
                 case ConverterType.STRING:
                     // STRING compares the ToString text of both sides, so 5 and "5" are equal
                     // here.
-                    if (!CompareValue.ToString().Equals(value.ToString()))
+                    if (!CompareValue.ToString().Equals(value?.ToString()))
                     {
                         return FalseValue;
                     }
@@ -99,43 +99,42 @@ namespace AuroraUIComponent.UIConverter
             {
                 return FalseValue;
             }
-            // This overwrites the CompareValue property, so a later single-value Convert on the
-            // same instance compares against the last values[1].
-            CompareValue = values[1];
+            // A local, so the CompareValue property a single-value Convert reads stays as set.
+            object compareValue = values[1];
             switch (CompareValueType)
             {
                 case ConverterType.OBJECT:
-                    if (!CompareValue.Equals(values[0]))
+                    if (!compareValue.Equals(values[0]))
                     {
                         return FalseValue;
                     }
                     break;
                 case ConverterType.STRING:
-                    if (!CompareValue.ToString().Equals(values[0].ToString()))
+                    if (!compareValue.ToString().Equals(values[0].ToString()))
                     {
                         return FalseValue;
                     }
                     break;
                 case ConverterType.INT:
-                    if (!System.Convert.ToInt32(CompareValue).Equals(System.Convert.ToInt32(values[0])))
+                    if (!System.Convert.ToInt32(compareValue).Equals(System.Convert.ToInt32(values[0])))
                     {
                         return FalseValue;
                     }
                     break;
                 case ConverterType.DOUBLE:
-                    if (!System.Convert.ToDouble(CompareValue).Equals(System.Convert.ToDouble(values[0])))
+                    if (!System.Convert.ToDouble(compareValue).Equals(System.Convert.ToDouble(values[0])))
                     {
                         return FalseValue;
                     }
                     break;
                 case ConverterType.FLOAT:
-                    if (!System.Convert.ToSingle(CompareValue).Equals(System.Convert.ToSingle(values[0])))
+                    if (!System.Convert.ToSingle(compareValue).Equals(System.Convert.ToSingle(values[0])))
                     {
                         return FalseValue;
                     }
                     break;
                 default:
-                    if (!CompareValue.Equals(values[0]))
+                    if (!compareValue.Equals(values[0]))
                     {
                         return FalseValue;
                     }

@@ -29,14 +29,8 @@ namespace AuroraUIComponent.UIConverter
                     string par = parameter as string;
                     if (par != null)
                     {
-                        // With a single string parameter the loop runs once per character of that
-                        // string, and every {i} in that range is replaced with the whole
-                        // parameter. Example: parameter "ab" fills both {0} and {1} with "ab".
-                        for (int i = 0; i < par.Length; i++)
-                        {
-                            string token = "{" + i.ToString() + "}";
-                            v_String = v_String.Replace(token, par);
-                        }
+                        // A single string parameter is element 0: it fills {0} only.
+                        v_String = v_String.Replace("{0}", par);
                     }
                 }
 

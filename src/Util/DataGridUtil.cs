@@ -77,8 +77,7 @@ namespace AuroraUIComponent.Util
             if (grid.CurrentCell.Column == null) return false;
 
             int idxRow = grid.Items.IndexOf(grid.CurrentCell.Item);
-            // DisplayIndex is used as an index into Columns, so the paste lands in the wrong
-            // column once columns are reordered.
+            // Columns are taken in display order, so a paste follows columns the user reordered.
             int idxCol = grid.CurrentCell.Column.DisplayIndex;
 
             if (idxRow < 0) return false;
@@ -111,7 +110,7 @@ namespace AuroraUIComponent.Util
                         int colIndex = idxCol + j;
 
                         // get a datagrid column
-                        DataGridColumn column = grid.Columns[colIndex];
+                        DataGridColumn column = grid.ColumnFromDisplayIndex(colIndex);
 
 
                         if (column is DataGridBoundColumn)

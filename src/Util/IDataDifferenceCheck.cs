@@ -220,6 +220,7 @@ namespace AuroraUIComponent.Util
 
                 for (int i = 0; i < properties.Length; ++i)
                 {
+                    if (properties[i].GetCustomAttribute<JsonIgnoreAttribute>() != null) continue;
                     CheckDifference(ref difference, $"{prefix} [{properties[i].Name}]", properties[i].GetValue(org), properties[i].GetValue(diff));
                 }
 

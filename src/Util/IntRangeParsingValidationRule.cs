@@ -79,13 +79,13 @@ namespace AuroraUIComponent.Util
                                 {
                                     // Range ends may be given in either order. "9~7" yields 7, 8,
                                     // 9.
-                                    for (int f = Math.Min(x, y); f <= Math.Max(x, y); ++f)
+                                    for (long f = Math.Min(x, y); f <= Math.Max(x, y); ++f)
                                     {
-                                        if (!result.Contains(f))
+                                        if (!result.Contains((int)f))
                                         {
                                             // Values outside the limits are silently left out.
                                             if (MinValue > f || MaxValue < f) continue;
-                                            result.Add(f);
+                                            result.Add((int)f);
                                         }
                                     }
                                 }

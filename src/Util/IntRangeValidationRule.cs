@@ -80,14 +80,14 @@ namespace AuroraUIComponent.Util
                                 if (int.TryParse(data[1], out int y))
                                 {
                                     // Reversed ranges are accepted: "5~1" expands to 1..5.
-                                    for (int f = Math.Min(x, y); f <= Math.Max(x, y); ++f)
+                                    for (long f = Math.Min(x, y); f <= Math.Max(x, y); ++f)
                                     {
-                                        if (!result.Contains(f))
+                                        if (!result.Contains((int)f))
                                         {
                                             // Values outside the limits are dropped without error,
                                             // unlike Validate, which rejects them.
                                             if (MinValue > f || MaxValue < f) continue;
-                                            result.Add(f);
+                                            result.Add((int)f);
                                         }
                                     }
                                 }
