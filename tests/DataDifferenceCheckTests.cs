@@ -18,6 +18,8 @@ namespace AuroraUIComponent.Tests
         {
             public string Title { get; set; }
             public List<Axis> Axes { get; set; } = new List<Axis>();
+            [Newtonsoft.Json.JsonIgnore]
+            public string Note { get; set; }
         }
 
         // A comparer as a caller writes one: plain values first, then its own types.
@@ -52,7 +54,7 @@ namespace AuroraUIComponent.Tests
         public void EqualObjectsReportNothing()
         {
             var org = new Machine { Title = "A", Axes = { new Axis { Name = "X", Speed = 1 } } };
-            var same = new Machine { Title = "A", Axes = { new Axis { Name = "X", Speed = 1 } } };
+            var same = new Machine { Title = "A", Axes = { new Axis { Name = "X", Speed = 1 } }, Note = "not a setting" };
 
             Assert.Empty(Compare(org, same));
         }

@@ -214,8 +214,8 @@ namespace AuroraUIComponent.Util
             // Runtime types must be exactly T. A subclass of T falls through to false.
             if (org.GetType() == typeof(T) && diff.GetType() == typeof(T))
             {
-                // Every public property is compared, in reflection order, with its name appended
-                // to the prefix.
+                // Every public property not marked JsonIgnore is compared, in reflection order,
+                // with its name appended to the prefix.
                 PropertyInfo[] properties = typeof(T).GetProperties();
 
                 for (int i = 0; i < properties.Length; ++i)
