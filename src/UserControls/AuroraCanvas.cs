@@ -145,6 +145,13 @@ namespace AuroraUIComponent.UserControls
         {
             var val = d as AuroraCanvas;
 
+            // A draw list, set directly or through a binding, redraws the canvas on its changes;
+            // the replaced list no longer does.
+            if (e.OldValue is INotifyCollectionChanged oldList)
+                oldList.CollectionChanged -= val.Canvas_CollectionChanged;
+            if (e.NewValue is INotifyCollectionChanged newList)
+                newList.CollectionChanged += val.Canvas_CollectionChanged;
+
             // A null cast cannot happen here because the callback is only registered on
             // AuroraCanvas properties.
             val.UpdateCanvas();
@@ -173,14 +180,6 @@ namespace AuroraUIComponent.UserControls
             set
             {
                 SetValue(DrawDotListProperty, value);
-                // Handlers are only added, never removed. Setting the same or a replaced
-                // collection again adds another subscription, and the old collection keeps this
-                // canvas alive. Setting the property through a binding bypasses this wrapper, so
-                // no handler is attached.
-                if (DrawDotList is ObservableCollection<DotPattern.Dot> collection)
-                {
-                    collection.CollectionChanged += Canvas_CollectionChanged;
-                }
             }
         }
 
@@ -198,10 +197,6 @@ namespace AuroraUIComponent.UserControls
             set
             {
                 SetValue(DrawLineListProperty, value);
-                if (DrawLineList is ObservableCollection<LinePattern.Line> collection)
-                {
-                    collection.CollectionChanged += Canvas_CollectionChanged;
-                }
             }
         }
 
@@ -219,10 +214,6 @@ namespace AuroraUIComponent.UserControls
             set
             {
                 SetValue(DrawRectListProperty, value);
-                if (DrawRectList is ObservableCollection<RectPattern.Rect> collection)
-                {
-                    collection.CollectionChanged += Canvas_CollectionChanged;
-                }
             }
         }
 
@@ -240,10 +231,6 @@ namespace AuroraUIComponent.UserControls
             set
             {
                 SetValue(DrawLWPolyLineProperty, value);
-                if (DrawLWPolyLine is ObservableCollection<LWPolyLinePattern.PathElement> collection)
-                {
-                    collection.CollectionChanged += Canvas_CollectionChanged;
-                }
             }
         }
 
@@ -252,22 +239,15 @@ namespace AuroraUIComponent.UserControls
         /// </summary>
         public static readonly DependencyProperty DrawCrossListProperty =
             DependencyProperty.Register(
-                "DrawCrossList", typeof(IList<CrossPattern.Cross>), typeof(AuroraCanvas));
+                "DrawCrossList", typeof(IList<CrossPattern.Cross>), typeof(AuroraCanvas),
+                new PropertyMetadata(null, OnCanvasParamChanged));
 
-        /// <summary>
-        /// DrawCrossList is registered without a change callback. Replacing the list does not
-        /// redraw by itself; only collection change events trigger a redraw.
-        /// </summary>
         public IList<CrossPattern.Cross> DrawCrossList
         {
             get { return (IList<CrossPattern.Cross>)GetValue(DrawCrossListProperty); }
             set
             {
                 SetValue(DrawCrossListProperty, value);
-                if (DrawCrossList is ObservableCollection<CrossPattern.Cross> collection)
-                {
-                    collection.CollectionChanged += Canvas_CollectionChanged;
-                }
             }
         }
 
@@ -991,6 +971,7 @@ namespace AuroraUIComponent.UserControls
                 ArcSegment arcSegment = new ArcSegment();
                 arcSegment.Point = new Point(endX, endY);
                 arcSegment.Size = new System.Windows.Size(dot, dot);
+                arcSegment.IsLargeArc = abs_val > 1;
                 arcSegment.SweepDirection = ((bulge > 0) ? SweepDirection.Clockwise : SweepDirection.Counterclockwise);
 
                 pathFigure.Segments.Add(arcSegment);
@@ -1070,6 +1051,8 @@ namespace AuroraUIComponent.UserControls
 
                         arcSegment.Point = new Point(endX, endY);
                         arcSegment.Size = new System.Windows.Size(dot, dot);
+                        // A bulge above 1 in magnitude is an arc of more than 180 degrees.
+                        arcSegment.IsLargeArc = abs_val > 1;
                         // Canvas Y is already flipped relative to frame Y when IsFlipY is false.
                         // The sweep direction is taken from the bulge sign as given and is not
                         // adjusted for IsFlipY.

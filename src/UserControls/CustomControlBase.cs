@@ -40,7 +40,7 @@ namespace AuroraUIComponent.UserControls
         protected TType GetChild<TType>(string xamlElementName)
         {
             // A name not found in the template gives null.
-            return (TType)Convert.ChangeType(GetTemplateChild(xamlElementName), typeof(TType));
+            return (TType)(object)GetTemplateChild(xamlElementName);
         }
 
         protected abstract void InitializeControlReferences();

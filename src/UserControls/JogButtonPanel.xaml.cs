@@ -281,6 +281,18 @@ namespace AuroraUIComponent.UserControls
         }
 
         /// <summary>
+        /// The capture can be lost before the release reaches Button_MouseUp, e.g. when another
+        /// window takes focus; the jog stops then too.
+        /// </summary>
+        private void Button_LostMouseCapture(object sender, MouseEventArgs e)
+        {
+            if (UseStep == false)
+            {
+                Motor?.Stop();
+            }
+        }
+
+        /// <summary>
         /// Step mode only. Moves the motor by JogStep in the negative direction, relative to its
         /// current position.
         /// </summary>
@@ -346,7 +358,8 @@ namespace AuroraUIComponent.UserControls
 
         /// <summary>
         /// The order matters: the relative target and the velocity are set before Move. The
-        /// velocity is cast to uint, so fractions are truncated, for example 12.7 becomes 12.
+        /// velocity is cast to uint, so fractions are truncated, for example 12.7 becomes 12; a
+        /// velocity of zero or less only logs a warning and sends nothing.
         /// Exceptions from the config lookup or the motor calls are logged at error level and not
         /// rethrown.
         /// </summary>
@@ -356,6 +369,11 @@ namespace AuroraUIComponent.UserControls
             {
                 Motor.BaseConfig conf = (Motor.BaseConfig)ApplicationExt.AuroraEnv(Application.Current).DeviceManager.GetDeviceConfig(Motor.DeviceId);
                 double vel = double.IsNaN(JogVelocity) ? conf.DefaultVelocity : JogVelocity;
+                if (vel <= 0)
+                {
+                    Log.W(string.Format("Invalid Velocity({0})", vel), "PerformCmdRelMove");
+                    return;
+                }
                 Motor?.SetTargetPosition(step, TargetPosType.Rel);
                 Motor?.SetVelocity((uint)vel);
                 Motor?.Move();

@@ -138,7 +138,7 @@ namespace AuroraUIComponent.UserControls
         /// This scales uniformly by the smaller of the width and height ratios, so both axes fit,
         /// then centres the result. For example, bounds x 0..100 and y 0..50 in a 200x200 area give
         /// scale 2, offsets 0 and 25, and y becomes 50..150. If one axis has zero extent, its ratio
-        /// is infinite and the other axis sets the scale.
+        /// is infinite and the other axis sets the scale; if both have, the shape is only centred.
         /// </summary>
         public void FitToTPArea(double tpWidth, double tpHeight)
         {
@@ -147,6 +147,7 @@ namespace AuroraUIComponent.UserControls
             {
                 UpdateMinMaxXY();
                 double scale = (tpWidth / (maxX - minX)) < (tpHeight / (maxY - minY)) ? tpWidth / (maxX - minX) : tpHeight / (maxY - minY);
+                if (double.IsInfinity(scale)) scale = 1.0;
 
 
                 // The offsets are in unscaled units, chosen so the bounds centre (min+max)/2 lands

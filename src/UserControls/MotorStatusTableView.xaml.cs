@@ -107,10 +107,11 @@ namespace AuroraUIComponent.UserControls
                 // The explicit cast throws if the config is not a Motor.BaseConfig. A null config
                 // throws on the property read. The catch below logs both cases.
                 double moveV = ((Motor.BaseConfig)Application.Current.AuroraEnv().DeviceManager.GetDeviceConfig(_motor.DeviceId)).DefaultVelocity;
-                // A velocity of zero or less only logs a warning; the move still goes ahead.
+                // A velocity of zero or less logs a warning and the move is not sent.
                 if(moveV <= 0)
                 {
                     Log.W($"Invalid Velocity({moveV}). Check default velocity of the motor device config.");
+                    return;
                 }
                 // Target and velocity are set before Move() starts the motion. The velocity is
                 // truncated to uint, so 12.9 is sent as 12.

@@ -303,15 +303,15 @@ namespace AuroraUIComponent.UserControls
         {
             var parent = Window.GetWindow(this);
 
-            // Value goes in invariant format, so the dialog always gets "." as the decimal
-            // separator.
+            // Value goes in the current culture, whose decimal separator the dialog types and
+            // parses.
             var winCalculator = new WinCalculator
             {
                 Foreground = System.Windows.Media.Brushes.White,
                 DecimalPlaces = DecimalPlaces,
                 IsAllowMinus = true,
                 Unit = Unit,
-                Value = Value.ToString(CultureInfo.InvariantCulture),
+                Value = Value.ToString(),
                 Owner = parent,
                 ResultCallback = CalcWindowResult,
                 TextRange = this._rangeStr

@@ -241,7 +241,9 @@ namespace AuroraUIComponent.UserControls.Dialog
                 IsCalculated = false;
             }
 
-            if (Value.Contains("."))
+            // The point is typed as the culture's decimal separator, which double.TryParse reads.
+            string point = System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            if (Value.Contains(point))
                 return;
 
             if (IsFirst)
@@ -253,7 +255,7 @@ namespace AuroraUIComponent.UserControls.Dialog
                 AddChracter("0");
             }
 
-            AddChracter(".");
+            AddChracter(point);
         }
 
         private void OperatorButton_Click(object sender, RoutedEventArgs e)
@@ -386,7 +388,8 @@ namespace AuroraUIComponent.UserControls.Dialog
                 TextDisplay = TextDisplay.Substring(0, TextDisplay.Length - 1);
             }
 
-            if (double.TryParse(TextDisplay, out Number))
+            // Infinity or NaN, e.g. from a division by zero, is no result.
+            if (double.TryParse(TextDisplay, out Number) && double.IsFinite(Number))
             {
                 // The callback gets the display text, so it must be parseable by the receiver with
                 // the current culture.

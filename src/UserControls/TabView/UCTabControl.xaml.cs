@@ -192,7 +192,9 @@ namespace AuroraUIComponent.UserControls.TabView
 
         private void tabParent_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (_IsChangingTab) return;
+            // A SelectionChanged bubbled up from a list or combo box inside a tab's content is not
+            // a tab change.
+            if (_IsChangingTab || e.Source != sender) return;
 
             TabControl tabControl = e.Source as TabControl;
 
