@@ -100,8 +100,8 @@ namespace AuroraUIComponent.UserControls
         /// </summary>
         private void ResizeComboBox()
         {
-            // Nothing is built while KeyText is null, including at EndInit when no key was set.
-            if (this.KeyText != null)
+            // Nothing is built before the ComboBox exists; the key text plays no part.
+            if (this.TextValue != null)
             {
                 List<int> list = new List<int>();
 
@@ -118,13 +118,17 @@ namespace AuroraUIComponent.UserControls
 
         /// <summary>
         /// A null or empty key collapses the label column to zero width so the ComboBox fills the
-        /// row.
+        /// row; a key given again brings the column back to its Auto width.
         /// </summary>
         protected override void KeyTextChanged(string newValue)
         {
             if (string.IsNullOrEmpty(newValue))
             {
                 this.GridParent.ColumnDefinitions[0].Width = new GridLength(0);
+            }
+            else
+            {
+                this.GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
             }
         }
 

@@ -44,13 +44,20 @@ namespace AuroraUIComponent.UserControls
         protected override void KeyTextChanged(string newValue)
         {
             // An empty key shrinks the first column and row to zero, so the value fills the
-            // control.
+            // control; a key given again brings them back to Auto.
             if (string.IsNullOrEmpty(newValue))
             {
                 if (GridParent.ColumnDefinitions.Count > 0)
                     GridParent.ColumnDefinitions[0].Width = new GridLength(0);
                 if (GridParent.RowDefinitions.Count > 0)
                     GridParent.RowDefinitions[0].Height = new GridLength(0);
+            }
+            else
+            {
+                if (GridParent.ColumnDefinitions.Count > 0)
+                    GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
+                if (GridParent.RowDefinitions.Count > 0)
+                    GridParent.RowDefinitions[0].Height = GridLength.Auto;
             }
         }
     }

@@ -58,6 +58,8 @@ namespace AuroraUIComponent.UserControls
 		{
 			if (string.IsNullOrEmpty(newValue))
                 GridParent.ColumnDefinitions[0].Width = new GridLength(0);
+			else
+                GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
 		}
 	}
 

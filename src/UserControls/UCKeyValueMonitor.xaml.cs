@@ -80,7 +80,8 @@ namespace AuroraUIComponent.UserControls
 
         /// <summary>
         /// An empty or null key shrinks the first column and row to zero so the value takes the
-        /// whole grid. Either step is skipped if the grid has no such column or row.
+        /// whole grid, and a key given again brings them back to Auto. Either step is skipped if
+        /// the grid has no such column or row.
         /// </summary>
         protected override void KeyTextChanged(string newValue)
         {
@@ -93,6 +94,17 @@ namespace AuroraUIComponent.UserControls
                 if (this.GridParent.RowDefinitions.Count>0)
                 {
                     this.GridParent.RowDefinitions[0].Height = new GridLength(0);
+                }
+            }
+            else
+            {
+                if (this.GridParent.ColumnDefinitions.Count>0)
+                {
+                    this.GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
+                }
+                if (this.GridParent.RowDefinitions.Count>0)
+                {
+                    this.GridParent.RowDefinitions[0].Height = GridLength.Auto;
                 }
             }
         }

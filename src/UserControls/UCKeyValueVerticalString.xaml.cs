@@ -9,7 +9,7 @@ namespace AuroraUIComponent.UserControls
 	public partial class UCKeyValueVerticalString
 	{
 		public static readonly
-			DependencyProperty ValueTextProperty = DependencyProperty.Register("ValueText", typeof(object),
+			DependencyProperty ValueTextProperty = DependencyProperty.Register("ValueText", typeof(string),
 				typeof(UCKeyValueVerticalString),
 				new FrameworkPropertyMetadata("", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 

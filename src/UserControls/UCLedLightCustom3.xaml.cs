@@ -25,28 +25,31 @@ namespace AuroraUIComponent.UserControls
             name: "StatusColor0",
             propertyType: typeof(string),
             ownerType: typeof(UCLedLightCustom3),
-            typeMetadata: new FrameworkPropertyMetadata("#000000", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            typeMetadata: new FrameworkPropertyMetadata("#000000", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnStatusColorChanged));
         public static readonly DependencyProperty StatusColor1Property
             = DependencyProperty.Register(
             name: "StatusColor1",
             propertyType: typeof(string),
             ownerType: typeof(UCLedLightCustom3),
-            typeMetadata: new FrameworkPropertyMetadata("#000000", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            typeMetadata: new FrameworkPropertyMetadata("#000000", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnStatusColorChanged));
         public static readonly DependencyProperty StatusColor2Property
             = DependencyProperty.Register(
             name: "StatusColor2",
             propertyType: typeof(string),
             ownerType: typeof(UCLedLightCustom3),
-            typeMetadata: new FrameworkPropertyMetadata("#000000", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            typeMetadata: new FrameworkPropertyMetadata("#000000", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, OnStatusColorChanged));
 
 
         public SolidColorBrush[] ColorList
         {
             get { return _ColorList; }
         }
+        private static void OnStatusColorChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
+        {
+            (d as UCLedLightCustom3)?.UpdateColors();
+        }
         /// <summary>
-        /// Only the constructor calls this, and no property has a change callback. Values set later
-        /// on StatusColor0..2 never reach ColorList.
+        /// The constructor calls this, and so does every change of StatusColor0..2.
         /// </summary>
         private void UpdateColors()
         {
@@ -86,8 +89,8 @@ namespace AuroraUIComponent.UserControls
 
         public UCLedLightCustom3()
         {
-            // Properties set by a consumer are applied after the constructor, so UpdateColors sees
-            // the "#000000" defaults.
+            // Properties set by a consumer are applied after the constructor and reach ColorList
+            // through OnStatusColorChanged.
             InitializeComponent();
 
             UpdateColors();

@@ -271,13 +271,17 @@ namespace AuroraUIComponent.UserControls
 
         /// <summary>
         /// An empty key collapses the label column to zero width, so the text box takes the full
-        /// row.
+        /// row; a key given again brings the column back to its Auto width.
         /// </summary>
         protected override void KeyTextChanged(string newValue)
         {
             if (string.IsNullOrEmpty(newValue))
             {
                 GridParent.ColumnDefinitions[0].Width = new GridLength(0);
+            }
+            else
+            {
+                GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
             }
         }
     }

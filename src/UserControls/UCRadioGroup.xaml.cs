@@ -171,7 +171,7 @@ namespace AuroraUIComponent.UserControls
             {
                 if (e.OldValue != null && (d as UCRadioGroup).RadioButtonsGroup.Items.Contains(e.NewValue) == true)
                 {
-                    if ((d as UCRadioGroup).RadioButtonsGroup.ItemContainerGenerator.Status != GeneratorStatus.NotStarted)
+                    if ((d as UCRadioGroup).RadioButtonsGroup.ItemContainerGenerator.Status == GeneratorStatus.ContainersGenerated)
                     {
                         ContentPresenter c = (d as UCRadioGroup).RadioButtonsGroup.ItemContainerGenerator
                             .ContainerFromItem(e.NewValue) as ContentPresenter;

@@ -112,11 +112,12 @@ namespace AuroraUIComponent.UserControls
             {
                  if (GetConfirmFromUser(SelectedRecipe, "ActivateRecipe", false) == false) return;
 
-                // A failed activation is only logged, with no message to the user.
+                // A failed activation is only logged, with no message to the user, and the
+                // activated recipe stays as it was.
                 if (_RecipeManager.ActivateRecipe(SelectedRecipe.Id, "USER_via_CustomUI") != FuncResult.Success)
                     LOG.FuncE("Activate Fail", nameof(HandleActivateRecipe));
-
-                ActivatedRecipe = SelectedRecipe;
+                else
+                    ActivatedRecipe = SelectedRecipe;
             }
         }
         #region Helper

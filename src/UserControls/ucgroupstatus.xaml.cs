@@ -83,6 +83,9 @@ namespace AuroraUIComponent.UserControls
 
         private static void OnStatusChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
+            // Adding or removing items rebuilds the headers; only the current list is watched.
+            if (e.OldValue is ObservableCollection<StatusItem> oldList) oldList.CollectionChanged -= (d as UCGroupStatus).StatusList_CollectionChanged;
+            if (e.NewValue is ObservableCollection<StatusItem> newList) newList.CollectionChanged += (d as UCGroupStatus).StatusList_CollectionChanged;
             (d as UCGroupStatus).UpdateTitles();
         }
         /// <summary>
@@ -100,9 +103,6 @@ namespace AuroraUIComponent.UserControls
             {
                 SetValue(StatusListProperty, value);
                 UpdateTitles();
-
-                // Adding or removing items rebuilds the headers.
-                StatusList.CollectionChanged += StatusList_CollectionChanged;
             }
         }
 
@@ -149,9 +149,8 @@ namespace AuroraUIComponent.UserControls
 
             for (int i= 0; i < StatusList?.Count; i++)
             {
-                // group is null only before the first item, so the first item always opens a
-                // header.
-                if (group == null || StatusList[i].GroupName != group)
+                // The first item always opens a header, even when its group name is null.
+                if (i == 0 || StatusList[i].GroupName != group)
                 {
                     group = StatusList[i].GroupName;
                     titleCount = 1;
