@@ -64,13 +64,17 @@ namespace AuroraUIComponent.UserControls
 
         /// <summary>
         /// A null or empty key collapses the label column to zero width so the ComboBox fills the
-        /// row.
+        /// row; a key given again brings the column back to its Auto width.
         /// </summary>
         protected override void KeyTextChanged(string newValue)
         {
             if (string.IsNullOrEmpty(newValue))
             {
                 this.GridParent.ColumnDefinitions[0].Width = new GridLength(0);
+            }
+            else
+            {
+                this.GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
             }
         }
 

@@ -189,7 +189,8 @@ namespace AuroraUIComponent.UserControls
         }
 
         /// <summary>
-        /// Only the string and checkbox views are collapsed here when the key is empty or null.
+        /// Only the string and checkbox views are collapsed here when the key is empty or null,
+        /// and shown again when a key is given.
         /// </summary>
         protected override void KeyTextChanged(string newValue)
         {
@@ -197,6 +198,12 @@ namespace AuroraUIComponent.UserControls
             {
                 this.SetTextHidden(this.UCKeyValueString.GridParent);
                 this.SetTextHidden(this.UCKeyValueBool.GridParent);
+            }
+            else
+            {
+                // The check box view brings its own column back; the string view leaves its
+                // caption row to this control.
+                this.UCKeyValueString.GridParent.RowDefinitions[0].Height = GridLength.Auto;
             }
         }
     }

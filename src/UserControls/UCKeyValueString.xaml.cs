@@ -25,12 +25,14 @@ namespace AuroraUIComponent.UserControls
 
 		/// <summary>
 		/// A null or empty caption collapses the caption column, so the text box spans the full
-		/// width.
+		/// width; a caption given again brings it back to its Auto width.
 		/// </summary>
 		protected override void KeyTextChanged(string newValue)
 		{
 			if (string.IsNullOrEmpty(newValue))
                 GridParent.ColumnDefinitions[0].Width = new GridLength(0);
+			else
+                GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
 		}
 	}
 }

@@ -44,7 +44,7 @@ namespace AuroraUIComponent.UserControls
 
 		/// <summary>
 		/// The caption sits in the first row here. The column check also covers layouts that use
-		/// columns.
+		/// columns. A caption given again brings both back to Auto.
 		/// </summary>
 		protected override void KeyTextChanged(string newValue)
 		{
@@ -55,6 +55,14 @@ namespace AuroraUIComponent.UserControls
 
 				if (GridParent.RowDefinitions.Count > 0)
 					GridParent.RowDefinitions[0].Height = new GridLength(0);
+			}
+			else
+			{
+				if (GridParent.ColumnDefinitions.Count > 0)
+					GridParent.ColumnDefinitions[0].Width = GridLength.Auto;
+
+				if (GridParent.RowDefinitions.Count > 0)
+					GridParent.RowDefinitions[0].Height = GridLength.Auto;
 			}
 		}
     }
