@@ -40,7 +40,11 @@ namespace AuroraUIComponent.Tests
             vm.Files1.Add("a.log");
             vm.Files1.Add("b.log");
             setup?.Invoke(vm);
+            return Run(vm);
+        }
 
+        private static TactTimeViewModel Run(TactTimeViewModel vm)
+        {
             var prev = SynchronizationContext.Current;
             var run = new RunEnd();
             SynchronizationContext.SetSynchronizationContext(run);
@@ -62,6 +66,14 @@ namespace AuroraUIComponent.Tests
             Assert.Equal((At(0), At(4)), (load.StartTime, load.EndTime));
             Assert.Equal((2.0, 60.0), (rows["Unload"].N, rows["Unload"].Ave));
             Assert.Equal((At(0), At(4)), (vm.StartTime1, vm.EndTime1));
+        }
+
+        [Fact]
+        public void StartingAgainCountsEachSampleOnce()
+        {
+            var load = Run(Started()).StatData.Single(x => x.Name == "Load").LogItem1;
+
+            Assert.Equal((5.0, 228.0), (load.N, load.Ave));
         }
 
         [Fact]

@@ -83,6 +83,12 @@ namespace AuroraUIComponent.Views
         {
 
             _caseType = caseType;
+            // A new run replaces the active case's samples, so the same files read again are not
+            // counted twice.
+            foreach (var item in _dictLogItems.Values)
+            {
+                (caseType == CaseType.Case1 ? item.LogItem1 : item.LogItem2).TactValues.Clear();
+            }
 
             // searchKeyWord is placed in the regex unescaped, so any regex metacharacters in it
             // take effect; group 1 is the item name and group 2 is the TimeSpan text inside

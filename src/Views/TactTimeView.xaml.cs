@@ -274,8 +274,11 @@ namespace AuroraUIComponent.Views
 
         void Clear(object obj)
         {
-            _tactData.ClearTable();
-            UpdateUI();
+            lock (_tactData)
+            {
+                _tactData.ClearTable();
+                UpdateUI();
+            }
         }
         /// <summary>
         /// async void because it is a command handler; exceptions inside the task are caught and
@@ -287,6 +290,8 @@ namespace AuroraUIComponent.Views
             // UI thread.
             await System.Threading.Tasks.Task.Run(() =>
             {
+                // One run or clear at a time: they all change the one _tactData.
+                lock (_tactData)
                 try
                 {
                     // Each case runs only when ticked; an unticked time bound is passed as null,
@@ -350,9 +355,12 @@ namespace AuroraUIComponent.Views
         }
         void ClearTable(object obj)
         {
-            _tactData.ClearTable();
+            lock (_tactData)
+            {
+                _tactData.ClearTable();
 
-            UpdateUI();
+                UpdateUI();
+            }
         }
         /// <summary>
         /// Pulls the combined result back from _tactData and writes its start and end times into
