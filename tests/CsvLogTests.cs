@@ -53,6 +53,47 @@ namespace AuroraUIComponent.Tests
         }
 
         [Fact]
+        public void DisabledOrInvalidLogDropsItsRowsAndHasNoPath()
+        {
+            var env = new AuroraEnvironment();
+            var changes = new List<string>();
+            var added = new List<string>();
+            env.EventObservable.AsObservable(CsvLogSequence.EVENT_NOTIFY_LOG_FILE_CHANGED).Subscribe(x => changes.Add((((string, string, string))x.Param).Item1));
+            env.EventObservable.AsObservable(CsvLogSequence.EVENT_NOTIFY_LOG_ADDED).Subscribe(x => added.Add((((string, string, string))x.Param).Item1));
+            var glass = new CsvLogSetting.LogItem { Enable = true, Name = "glass", LogDir = Path.Combine(_Dir, "glass"), Prefix = "G" };
+            var setting = new CsvLogSetting();
+            setting.Items.Add(glass);
+            setting.Items.Add(new CsvLogSetting.LogItem { Enable = true, Name = "plate", LogDir = Path.Combine(_Dir, "plate"), Prefix = "P" });
+            setting.Items.Add(new CsvLogSetting.LogItem { Enable = false, Name = "cullet", LogDir = Path.Combine(_Dir, "cullet") });
+            env.Settings.Register("csv", setting);
+            var sequence = env.SequenceEntry.Register("CsvLog", CsvLogSequence.Builder());
+            var row = new GlassInLogItem(7, "R7", 3, "ok");
+
+            CsvLogSequence.UpdateSetting("csv");
+            sequence.Start(null);
+            Wait.Until(() => changes.Count == 2);
+            Assert.Equal(string.Empty, CsvLogSequence.GetFullFilePath("cullet", string.Empty));
+
+            // The drive of glass's new folder is not there; plate's reopened file marks the Init.
+            glass.LogDir = "Q:\\log";
+            CsvLogSequence.UpdateSetting("csv");
+            Wait.Until(() => changes.Count == 3);
+            CsvLogSequence.EnqueueLog("glass", row);
+            CsvLogSequence.EnqueueLog("plate", row);
+            Wait.Until(() => added.Count == 1);
+
+            glass.LogDir = Path.Combine(_Dir, "glass");
+            CsvLogSequence.UpdateSetting("csv");
+            Wait.Until(() => changes.Count == 5);
+            CsvLogSequence.EnqueueLog("plate", row);
+            Wait.Until(() => added.Count >= 2);
+
+            sequence.Stop();
+            Wait.Until(() => sequence.RunState == SequenceRunState.End);
+            Assert.Equal(new[] { "plate", "plate" }, added);
+        }
+
+        [Fact]
         public void HeaderAndRowsAreWrittenAndTheCountRollsOverToANewFile()
         {
             var log = OpenLog(maxLogCount: 2);

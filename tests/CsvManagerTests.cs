@@ -15,6 +15,12 @@ namespace AuroraUIComponent.Tests
             public int Count { get; set; }
         }
 
+        public class Note
+        {
+            public int Id { get; set; }
+            public string Text { get; set; }
+        }
+
         private readonly string _Dir = Path.Combine(Path.GetTempPath(), "csv_" + Guid.NewGuid().ToString("N"));
 
         // The manager joins folder and name with a backslash, as on Windows.
@@ -22,7 +28,7 @@ namespace AuroraUIComponent.Tests
 
         public void Dispose()
         {
-            foreach (var name in new[] { "list", "table" })
+            foreach (var name in new[] { "list", "table", "obj" })
             {
                 File.Delete(PathOf(name));
             }
@@ -66,6 +72,49 @@ namespace AuroraUIComponent.Tests
             Assert.True(csv.Save_DataTableToCsv(_Dir, "table", table));
 
             Assert.Equal(new[] { "Seq,Time,", "1,t1", "1,t1" }, File.ReadAllLines(PathOf("table")));
+        }
+    
+        [Fact]
+        public void EmptyLastFieldIsKeptByListAndObjectWriters()
+        {
+            var csv = new CSV_Manager();
+            var note = new Note { Id = 1, Text = null };
+
+            Assert.True(csv.Save_ListToCsv(_Dir, "list", new List<Note> { note }));
+            Assert.True(csv.Save_ObjToCsv(_Dir, PathOf("obj"), note));
+
+            Assert.Equal(new[] { "Id,Text", "1," }, File.ReadAllLines(PathOf("obj")));
+            Assert.Equal(1, Assert.Single(csv.Load_ListFromCsv<Note>(PathOf("list"))).Id);
+        }
+
+        [Fact]
+        public void FullPathEndingInCsvIsWrittenAsGiven()
+        {
+            var csv = new CSV_Manager();
+            var table = new DataTable();
+            table.Columns.Add("Seq", typeof(int));
+            table.Rows.Add(1);
+
+            Assert.True(csv.Save_ListToCsv(Path.Combine(_Dir, "list.csv"), new List<Row> { new Row { Name = "a", Count = 1 } }));
+            Assert.True(csv.Save_DataTableToCsv(Path.Combine(_Dir, "table.csv"), table));
+
+            Assert.True(File.Exists(PathOf("list")));
+            Assert.True(File.Exists(PathOf("table")));
+        }
+
+        [Fact]
+        public void HeaderFromTheColumnWriterLoadsItsLastColumn()
+        {
+            var csv = new CSV_Manager();
+            var table = new DataTable();
+            table.Columns.Add("Seq", typeof(int));
+            table.Columns.Add("Value", typeof(int));
+            table.Rows.Add(1, 7);
+
+            Assert.True(csv.Save_DataColumnsToCsv(_Dir, "table", table.Columns));
+            Assert.True(csv.Save_DataRowToCsv(_Dir, "table", table.Rows[0]));
+
+            Assert.Equal(7.0, csv.Load_DataTableFromCsv(PathOf("table")).Rows[0]["Value"]);
         }
     }
 }

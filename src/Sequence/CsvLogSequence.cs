@@ -95,8 +95,8 @@ namespace AuroraUIComponent.Sequence
         /// </summary>
         static public void UpdateSetting(string settingId)
         {
-            NeedUpdate = true;
             SettingId = settingId;
+            NeedUpdate = true;
         }
 
 
@@ -172,9 +172,9 @@ namespace AuroraUIComponent.Sequence
                             if (!log.CheckDir())
                             {
                                 Log.E($"Invalid LogDir :: Check #[{log.Name}] Setting !!");
-                                // Leaves Enable set, so CheckNewFile and CheckNewLogData still
-                                // visit this log; it has no open stream and its writes return
-                                // null.
+                                // Its stream was closed above, so the log is disabled until the
+                                // next Init, as for an empty LogDir.
+                                log.Enable = false;
                                 continue;
                             }
                             // initialCheck lets the newest file in the directory be reused when
@@ -293,7 +293,7 @@ namespace AuroraUIComponent.Sequence
             {
                 foreach (var log in Logs)
                 {
-                    // ItemToSave is filled on the UI thread by EnqueueLog, so it is only read here
+                    // ItemToSave is filled by EnqueueLog from any thread, so it is only read here
                     // under _lock.
                     if (log.Enable && log.ItemToSave != null && log.ItemToSave.Count > 0)
                     {
@@ -338,8 +338,8 @@ namespace AuroraUIComponent.Sequence
 
 
         /// <summary>
-        /// Null objects and unknown log names are dropped silently; the row time is taken when the
-        /// item is enqueued, not when it is written.
+        /// Null objects and unknown or disabled log names are dropped silently; the row time is
+        /// taken when the item is enqueued, not when it is written.
         /// </summary>
         public static void EnqueueLog(string logName, object obj, bool writeHeader = false)
         {
@@ -350,22 +350,17 @@ namespace AuroraUIComponent.Sequence
             lock (_lock)
             {
                 var item = Logs.FirstOrDefault(x => x.Name == logName);
-                if(item != null)
+                if(item != null && item.Enable)
                 {
-                    // Dispatcher.Invoke runs while _lock is held, so the UI thread must not be
-                    // waiting on _lock at the same time or both threads block.
-                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
-                    {
-                        item.ItemToSave.Enqueue((DateTime.Now, writeHeader, obj));
-                    });
+                    item.ItemToSave.Enqueue((DateTime.Now, writeHeader, obj));
                 }
             }
         }
 
 
         /// <summary>
-        /// Returns an empty string for an empty name and for an unknown name; fileName is not
-        /// checked.
+        /// Returns an empty string for an empty name, an unknown name and a log whose directory
+        /// was never opened; fileName is not checked.
         /// </summary>
         public static string GetFullFilePath(string logName, string fileName)
         {
@@ -377,7 +372,7 @@ namespace AuroraUIComponent.Sequence
             lock (_lock)
             {
                 var item = Logs.FirstOrDefault(x => x.Name == logName);
-                if (item != null)
+                if (item != null && item.CurLogDir != null)
                 {
                     result = Path.Combine(item.CurLogDir, fileName);
                 }
@@ -462,6 +457,7 @@ namespace AuroraUIComponent.Sequence
 
             internal string CheckAndUpdateFileName(bool initialCheck = false)
             {
+                var lastLogFileTime = CurLogFileTime;
                 CurLogFileTime = DateTime.Now;
 
                 var create_file_name = true;
@@ -490,9 +486,8 @@ namespace AuroraUIComponent.Sequence
                 {
                     // Index
                     var dateTime = DateTime.Now;
-                    // CurLogFileTime was set from DateTime.Now a moment ago, so the index resets
-                    // only when the second has changed since then.
-                    if (dateTime.ToString("yyMMdd-HHmmss") != CurLogFileTime.ToString("yyMMdd-HHmmss"))
+                    // The index resets when the second has changed since the previous name.
+                    if (dateTime.ToString("yyMMdd-HHmmss") != lastLogFileTime.ToString("yyMMdd-HHmmss"))
                     {
                         // 시간 differt
                         CurLogFileIndex = 0;
@@ -510,7 +505,7 @@ namespace AuroraUIComponent.Sequence
                             // empty CurLogFileFullPath and disables the log.
                             if (CurLogFileIndex > 100)
                             {
-                                return string.Empty;
+                                return CurLogFileFullPath = string.Empty;
                             }
                             CurLogFileName = CreateFileName(CurLogFileTime, this.Prefix, this.Postfix, CurLogFileIndex);
                             filename = Path.Combine(CurLogDir, CurLogFileName);
@@ -572,9 +567,9 @@ namespace AuroraUIComponent.Sequence
                 // leaves rows readable by other programs.
                 FStreamWriter.AutoFlush = true;
 
-                // A file that already has rows is assumed to have its header, so none is written
+                // A file that is not empty is assumed to start with its header, so none is written
                 // again on reuse.
-                IsHeaderWritten = LogCount > 0;
+                IsHeaderWritten = FStream.Length > 0;
                 TimeResetCheckStartTime = DateTime.Now;
             }
 
@@ -710,7 +705,7 @@ namespace AuroraUIComponent.Sequence
                     // drive
                     var driveName = LogDir.Split(':').FirstOrDefault();
                     if (!string.IsNullOrWhiteSpace(driveName) &&
-                        DriveInfo.GetDrives().Any(drive => drive.IsReady && drive.Name == driveName + ":\\"))
+                        DriveInfo.GetDrives().Any(drive => drive.IsReady && string.Equals(drive.Name, driveName + ":\\", StringComparison.OrdinalIgnoreCase)))
                     {
                         // drive
                         targetDir = LogDir;

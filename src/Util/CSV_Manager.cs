@@ -53,13 +53,13 @@ namespace AuroraUIComponent.Util
             _sbDataColumnsToCsvRow = new StringBuilder();
         }
         /// <summary>
-        /// Splits the path and passes the name on as-is, so ".csv" is appended again, e.g.
-        /// "C:\log\a.csv" is written to "C:\log\a.csv.csv".
+        /// Splits the path and drops a ".csv" extension from the name, as the overload below adds
+        /// it, e.g. "C:\log\a.csv" and "C:\log\a" are both written to "C:\log\a.csv".
         /// </summary>
         public bool Save_ListToCsv<T>(string fullPath, List<T> dataList, bool useHeader = true, FileMode fileMode = FileMode.Append)
         {
             string dirPath = Path.GetDirectoryName(fullPath);
-            string fileName = Path.GetFileName(fullPath);
+            string fileName = string.Equals(Path.GetExtension(fullPath), ".csv", StringComparison.OrdinalIgnoreCase) ? Path.GetFileNameWithoutExtension(fullPath) : Path.GetFileName(fullPath);
 
             return Save_ListToCsv<T>(dirPath, fileName, dataList, useHeader, fileMode);
         }
@@ -118,8 +118,6 @@ namespace AuroraUIComponent.Util
                                     _sbListToCsvHeader.Append(",");
                                 }
 
-                                // Only the trailing comma is trimmed, so a last property whose
-                                // value is empty loses its empty field on the row lines below.
                                 wr.WriteLine(_sbListToCsvHeader.ToString().TrimEnd(new char[] { ',' }));
                             }
                         }
@@ -137,7 +135,8 @@ namespace AuroraUIComponent.Util
                                 _sbListToCsvRow.Append(",");                                
                             }
 
-                            wr.WriteLine(_sbListToCsvRow.ToString().TrimEnd(new char[] { ',' }));
+                            // Only the last comma is cut, so empty trailing fields are kept.
+                            wr.WriteLine(_sbListToCsvRow.ToString(0, Math.Max(0, _sbListToCsvRow.Length - 1)));
                         }
 
                         // Close The Stream
@@ -224,7 +223,7 @@ namespace AuroraUIComponent.Util
                             _sbObjToCsvRow.Append(",");
                         }
 
-                        wr.WriteLine(_sbObjToCsvRow.ToString().TrimEnd(new char[] { ',' }));
+                        wr.WriteLine(_sbObjToCsvRow.ToString(0, Math.Max(0, _sbObjToCsvRow.Length - 1)));
 
                         // Close the Stream
                         #endregion
@@ -412,12 +411,12 @@ namespace AuroraUIComponent.Util
         }
 
         /// <summary>
-        /// As with the list overload, the name keeps its extension and gets ".csv" added again.
+        /// As with the list overload, a ".csv" extension is dropped from the name and added again.
         /// </summary>
         public bool Save_DataTableToCsv(string fullPath, System.Data.DataTable dataTable)
         {
             var dirPath = Path.GetDirectoryName(fullPath);
-            var fileName = Path.GetFileName(fullPath);
+            var fileName = string.Equals(Path.GetExtension(fullPath), ".csv", StringComparison.OrdinalIgnoreCase) ? Path.GetFileNameWithoutExtension(fullPath) : Path.GetFileName(fullPath);
 
             return this.Save_DataTableToCsv(dirPath, fileName, dataTable);
         }
@@ -565,9 +564,9 @@ namespace AuroraUIComponent.Util
                     string[] fieldValues = lines[i].Split(',');
 
                     System.Data.DataRow dataRow = retDataTable.NewRow();
-                    // The last header entry is skipped on the assumption that the header ends in a
-                    // comma, as Save_DataTableToCsv writes it.
-                    for (int j = 0; j < colums.Length - 1; j++)
+                    // The last header entry is skipped when it is empty, as the header that
+                    // Save_DataTableToCsv writes ends in a comma.
+                    for (int j = 0; j < colums.Length - (colums[colums.Length - 1] == string.Empty ? 1 : 0); j++)
                     {
                         // Empty fields stay DBNull instead of failing the double or DateTime
                         // conversion.

@@ -309,8 +309,8 @@ namespace AuroraUIComponent.Views
         }
 
         /// <summary>
-        /// File loading runs on the UI thread, so the surrounding try/catch only sees exceptions
-        /// raised while queuing, not errors during reading.
+        /// File loading runs on the UI thread, inside the try/catch, so a read error is shown
+        /// instead of escaping the dispatcher callback.
         /// </summary>
         private void ReadCsv(string filePath)
         {
@@ -318,10 +318,10 @@ namespace AuroraUIComponent.Views
             {
                 return;
             }
-            try
+            Application.Current.Dispatcher.BeginInvoke(
+            new Action(() =>
             {
-                Application.Current.Dispatcher.BeginInvoke(
-                new Action(() =>
+                try
                 {
                     if (string.IsNullOrEmpty(filePath))
                     {
@@ -380,18 +380,18 @@ namespace AuroraUIComponent.Views
                     {
                         ViewLog = FileLog;
                     }
-                }));
-            }
-            catch (IOException ex)
-            {
-                MessageBox.Show("Error reading CSV file: " + ex.Message);
-                return;
-            }
-            catch (Exception ex)
-            {
-                MessageBox.Show("Error reading CSV file: " + ex.Message);
-                return;
-            }
+                }
+                catch (IOException ex)
+                {
+                    MessageBox.Show("Error reading CSV file: " + ex.Message);
+                    return;
+                }
+                catch (Exception ex)
+                {
+                    MessageBox.Show("Error reading CSV file: " + ex.Message);
+                    return;
+                }
+            }));
         }
 
     }
