@@ -59,7 +59,7 @@ namespace AuroraUIComponent.Util
         public bool Save_ListToCsv<T>(string fullPath, List<T> dataList, bool useHeader = true, FileMode fileMode = FileMode.Append)
         {
             string dirPath = Path.GetDirectoryName(fullPath);
-            string fileName = string.Equals(Path.GetExtension(fullPath), ".csv", StringComparison.OrdinalIgnoreCase) ? Path.GetFileNameWithoutExtension(fullPath) : Path.GetFileName(fullPath);
+            string fileName = FileNameWithoutCsv(fullPath);
 
             return Save_ListToCsv<T>(dirPath, fileName, dataList, useHeader, fileMode);
         }
@@ -416,7 +416,7 @@ namespace AuroraUIComponent.Util
         public bool Save_DataTableToCsv(string fullPath, System.Data.DataTable dataTable)
         {
             var dirPath = Path.GetDirectoryName(fullPath);
-            var fileName = string.Equals(Path.GetExtension(fullPath), ".csv", StringComparison.OrdinalIgnoreCase) ? Path.GetFileNameWithoutExtension(fullPath) : Path.GetFileName(fullPath);
+            var fileName = FileNameWithoutCsv(fullPath);
 
             return this.Save_DataTableToCsv(dirPath, fileName, dataTable);
         }
@@ -503,6 +503,14 @@ namespace AuroraUIComponent.Util
             {
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The name of a full path without a ".csv" extension, which the name overloads add.
+        /// </summary>
+        private static string FileNameWithoutCsv(string fullPath)
+        {
+            return string.Equals(Path.GetExtension(fullPath), ".csv", StringComparison.OrdinalIgnoreCase) ? Path.GetFileNameWithoutExtension(fullPath) : Path.GetFileName(fullPath);
         }
 
         /// <summary>
