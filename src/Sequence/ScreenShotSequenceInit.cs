@@ -83,9 +83,9 @@ namespace AuroraUIComponent.Sequence
                             {
                                 if (dicMenuList.First(x => x.Key.MainMenu == item.MainMenu && x.Key.SubMenu == item.SubMenu).Value.Count > 0)
                                 {
-                                    foreach (var a in dicMenuList.First(x => x.Key.MainMenu == item.MainMenu && x.Key.SubMenu == item.SubMenu).Value)
+                                    foreach (var tabName in dicMenuList.First(x => x.Key.MainMenu == item.MainMenu && x.Key.SubMenu == item.SubMenu).Value)
                                     {
-                                        MenuList.Add(new ScreenShotWorkItem(item.MainMenu, item.SubMenu, a, true));
+                                        MenuList.Add(new ScreenShotWorkItem(item.MainMenu, item.SubMenu, tabName, true));
                                     }
                                 }
                                 else
