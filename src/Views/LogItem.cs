@@ -247,10 +247,10 @@ namespace AuroraUIComponent.Views
                 }
             }
             Outlier.AddRange(
-                minQueueBuffer.Where(x => x.HasValue).Select(x => (double)x.Value));
+                minQueueBuffer.Where(x => x.HasValue).Select(x => x.Value));
 
             Outlier.AddRange(
-                maxQueueBuffer.Where(x => x.HasValue).Select(x => (double)x.Value));
+                maxQueueBuffer.Where(x => x.HasValue).Select(x => x.Value));
 
 
             // Sample variance with the N - 1 divisor; Kur is the fourth central moment divided by
