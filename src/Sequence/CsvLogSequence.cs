@@ -514,8 +514,7 @@ namespace AuroraUIComponent.Sequence
                 }
                 // The full path is set on both branches, reused file or new name, so callers only
                 // read CurLogFileFullPath.
-                var path = Path.Combine(CurLogDir, CurLogFileName);
-                CurLogFileFullPath = path;
+                CurLogFileFullPath = Path.Combine(CurLogDir, CurLogFileName);
                 return CurLogFileFullPath;
             }
 
