@@ -164,8 +164,7 @@ namespace AuroraUIComponent.Views
         {
             if (obj is bool)
             {
-                var IsVisible = (bool)obj;
-                _IsVisible = IsVisible;
+                _IsVisible = (bool)obj;
                 SelectedFile = CURRENT_LOG;
                 UpdateView();
             }
