@@ -369,8 +369,8 @@ namespace AuroraUIComponent.Views
                         while (!reader.EndOfStream)
                         {
                             string line = reader.ReadLine();
-                            string[] rows = line.Split(',');
-                            tempDt.Rows.Add(rows);
+                            string[] values = line.Split(',');
+                            tempDt.Rows.Add(values);
                         }
                     }
 
