@@ -40,8 +40,7 @@ namespace AuroraUIComponent.UIConverter
             int indexValue = -1;
             if (value is int) 
             {
-                var valueInt = (int)value;
-                indexValue = valueInt;
+                indexValue = (int)value;
             }
             else
             {
