@@ -39,29 +39,29 @@ namespace AuroraUIComponent.UIConverter
                 throw new NotImplementedException();
             }
 
-            bool inRage = true;
+            bool inRange = true;
             switch (CompareValueType)
             {
                 case ConverterType.INT:
                     // Both sides are evaluated with the non-short-circuit &. Example: low 0, high
                     // 10, IncludeHighEq false, value 10 gives false.
-                    inRage = (CompareValueLow == null || (IncludeLowEq ? (System.Convert.ToInt32(CompareValueLow) <= System.Convert.ToInt32(value)) : (System.Convert.ToInt32(CompareValueLow) < System.Convert.ToInt32(value)))) &
+                    inRange = (CompareValueLow == null || (IncludeLowEq ? (System.Convert.ToInt32(CompareValueLow) <= System.Convert.ToInt32(value)) : (System.Convert.ToInt32(CompareValueLow) < System.Convert.ToInt32(value)))) &
                         (CompareValueHigh == null || (IncludeHighEq ? (System.Convert.ToInt32(CompareValueHigh) >= System.Convert.ToInt32(value)) : (System.Convert.ToInt32(CompareValueHigh) > System.Convert.ToInt32(value))));
                     break;
                 case ConverterType.DOUBLE:
                     // DOUBLE is the default type; if value is NaN every comparison is false, so
                     // the result is FalseValue.
-                    inRage = (CompareValueLow == null || (IncludeLowEq ? (System.Convert.ToDouble(CompareValueLow) <= System.Convert.ToDouble(value)) : (System.Convert.ToDouble(CompareValueLow) < System.Convert.ToDouble(value)))) &
+                    inRange = (CompareValueLow == null || (IncludeLowEq ? (System.Convert.ToDouble(CompareValueLow) <= System.Convert.ToDouble(value)) : (System.Convert.ToDouble(CompareValueLow) < System.Convert.ToDouble(value)))) &
                         (CompareValueHigh == null || (IncludeHighEq ? (System.Convert.ToDouble(CompareValueHigh) >= System.Convert.ToDouble(value)) : (System.Convert.ToDouble(CompareValueHigh) > System.Convert.ToDouble(value))));
                     break;
                 case ConverterType.FLOAT:
-                    inRage = (CompareValueLow == null || (IncludeLowEq ? (System.Convert.ToSingle(CompareValueLow) <= System.Convert.ToSingle(value)) : (System.Convert.ToSingle(CompareValueLow) < System.Convert.ToSingle(value)))) &
+                    inRange = (CompareValueLow == null || (IncludeLowEq ? (System.Convert.ToSingle(CompareValueLow) <= System.Convert.ToSingle(value)) : (System.Convert.ToSingle(CompareValueLow) < System.Convert.ToSingle(value)))) &
                         (CompareValueHigh == null || (IncludeHighEq ? (System.Convert.ToSingle(CompareValueHigh) >= System.Convert.ToSingle(value)) : (System.Convert.ToSingle(CompareValueHigh) > System.Convert.ToSingle(value))));
                     break;
                 default:
                     throw new NotImplementedException();
             }
-            if (!inRage)
+            if (!inRange)
             { 
                 return FalseValue;
             }
