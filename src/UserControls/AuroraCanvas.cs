@@ -693,12 +693,12 @@ namespace AuroraUIComponent.UserControls
         /// <returns></returns>
         protected double ToCanvasNorm(double value)
         {
-            double tmp1 = value * RatioX;
-            double tmp2 = value * RatioY;
+            double scaledX = value * RatioX;
+            double scaledY = value * RatioY;
 
             // Dividing by sqrt(2) makes equal X and Y ratios return value * ratio. Example: RatioX
             // = RatioY = 3 and value 2 gives sqrt(36 + 36) / 1.414 = 6.
-            return Math.Sqrt((tmp1 * tmp1) + (tmp2 * tmp2)) / Math.Sqrt(2);
+            return Math.Sqrt((scaledX * scaledX) + (scaledY * scaledY)) / Math.Sqrt(2);
         }
 
         /// <summary>
