@@ -929,14 +929,14 @@ namespace AuroraUIComponent.UserControls
                 center.Y = ToCanvasY(areaStartY + originY);
 
                 // The radius is in frame units, so dots grow and shrink with the zoom of the view.
-                var dot = ToCanvasNorm(dotSize);
+                var radius = ToCanvasNorm(dotSize);
 
                 if (brush == null)
                 {
                     brush = Brushes.White;
                 }
 
-                dc.DrawEllipse(brush, new Pen(brush, brushSize), center, dot, dot);
+                dc.DrawEllipse(brush, new Pen(brush, brushSize), center, radius, radius);
             }
         }
 
@@ -962,7 +962,7 @@ namespace AuroraUIComponent.UserControls
 
                 // Same radius formula as in the polyline routine. There is no guard here, so a
                 // bulge of exactly 0 divides by zero.
-                var dot = Math.Sqrt(Math.Pow(endX - startX, 2) + Math.Pow(endY - startY, 2)) * ((1 + Math.Pow(abs_val, 2)) / (4 * abs_val));
+                var radius = Math.Sqrt(Math.Pow(endX - startX, 2) + Math.Pow(endY - startY, 2)) * ((1 + Math.Pow(abs_val, 2)) / (4 * abs_val));
 
                 PathGeometry path = new PathGeometry();
                 PathFigure pathFigure = new PathFigure();
@@ -970,7 +970,7 @@ namespace AuroraUIComponent.UserControls
 
                 ArcSegment arcSegment = new ArcSegment();
                 arcSegment.Point = new Point(endX, endY);
-                arcSegment.Size = new System.Windows.Size(dot, dot);
+                arcSegment.Size = new System.Windows.Size(radius, radius);
                 arcSegment.IsLargeArc = abs_val > 1;
                 arcSegment.SweepDirection = ((bulge > 0) ? SweepDirection.Clockwise : SweepDirection.Counterclockwise);
 
@@ -1043,14 +1043,14 @@ namespace AuroraUIComponent.UserControls
                         // * (1 + b²) / (4|b|). Example: chord 100 px, bulge 1 (a semicircle) gives
                         // 100 * 2 / 4 = 50 px. A bulge of 0 would divide by zero, which is why
                         // that case is routed to a straight line above.
-                        var dot = Math.Sqrt(Math.Pow(endX - startX, 2) + Math.Pow(endY - startY, 2)) * ((1 + Math.Pow(abs_val, 2)) / (4 * abs_val));
+                        var radius = Math.Sqrt(Math.Pow(endX - startX, 2) + Math.Pow(endY - startY, 2)) * ((1 + Math.Pow(abs_val, 2)) / (4 * abs_val));
 
                         pathFigure.StartPoint = new Point(startX, startY);
 
                         ArcSegment arcSegment = new ArcSegment();
 
                         arcSegment.Point = new Point(endX, endY);
-                        arcSegment.Size = new System.Windows.Size(dot, dot);
+                        arcSegment.Size = new System.Windows.Size(radius, radius);
                         // A bulge above 1 in magnitude is an arc of more than 180 degrees.
                         arcSegment.IsLargeArc = abs_val > 1;
                         // Canvas Y is already flipped relative to frame Y when IsFlipY is false.
