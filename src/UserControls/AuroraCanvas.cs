@@ -143,18 +143,18 @@ namespace AuroraUIComponent.UserControls
         /// <param name="e"></param>
         protected static void OnCanvasParamChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var val = d as AuroraCanvas;
+            var canvas = d as AuroraCanvas;
 
             // A draw list, set directly or through a binding, redraws the canvas on its changes;
             // the replaced list no longer does.
             if (e.OldValue is INotifyCollectionChanged oldList)
-                oldList.CollectionChanged -= val.Canvas_CollectionChanged;
+                oldList.CollectionChanged -= canvas.Canvas_CollectionChanged;
             if (e.NewValue is INotifyCollectionChanged newList)
-                newList.CollectionChanged += val.Canvas_CollectionChanged;
+                newList.CollectionChanged += canvas.Canvas_CollectionChanged;
 
             // A null cast cannot happen here because the callback is only registered on
             // AuroraCanvas properties.
-            val.UpdateCanvas();
+            canvas.UpdateCanvas();
         }
 
         /// <summary>
@@ -300,9 +300,9 @@ namespace AuroraUIComponent.UserControls
 
         protected static void OnIsDataChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var val = d as AuroraCanvas;
+            var canvas = d as AuroraCanvas;
 
-            val.InvalidateVisual();
+            canvas.InvalidateVisual();
         }
 
         /// <summary>
@@ -851,8 +851,8 @@ namespace AuroraUIComponent.UserControls
                     // The dash factor is scaled by the frame size, so the pattern follows the work
                     // area. WPF dash lengths are multiples of the pen thickness. Example: dash
                     // 0.005 on a 1000 x 500 frame gives on 5, off 2.5.
-                    var val = new DoubleCollection(new double[] { dash * FrameW, dash * FrameH });
-                    pen.DashStyle = new DashStyle(val, 0);
+                    var dashes = new DoubleCollection(new double[] { dash * FrameW, dash * FrameH });
+                    pen.DashStyle = new DashStyle(dashes, 0);
                 }
 
                 dc.DrawLine(pen, fromPoint, toPoint);
