@@ -1079,7 +1079,7 @@ namespace AuroraUIComponent.UserControls
         /// <param name="brush"></param>
         /// <param name="fontHeight"></param>
         protected void DrawText(DrawingContext dc, string text, double origX, double origY, double areaStartX,
-            double areaStartY, Brush brush = null, int fontHeight = 10, TextAlignment align = TextAlignment.Center)
+            double areaStartY, Brush brush = null, int fontHeight = FONT_HEIGHT, TextAlignment align = TextAlignment.Center)
         {
             if (dc != null)
             {
@@ -1137,7 +1137,7 @@ namespace AuroraUIComponent.UserControls
                                                              System.Globalization.CultureInfo.GetCultureInfo("ko-KR"),
                                                              FlowDirection.LeftToRight,
                                                              new Typeface("Arial"),
-                                                             (int)MARGIN_RATIO,
+                                                             FONT_HEIGHT,
                                                              brush,
                                                              PixelDip);
                     formatText.TextAlignment = TextAlignment.Center;
