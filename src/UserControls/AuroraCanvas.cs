@@ -656,10 +656,10 @@ namespace AuroraUIComponent.UserControls
 
             if (ShowCenterLine)
             {
-                double DA = 0.005;
+                double centerLineDash = 0.005;
                 // The centre lines span the full frame, with a dash factor of 0.005 scaled by the
                 // frame size.
-                DrawCross(dc, FrameWidth / 2, FrameHeight / 2, FrameWidth, FrameHeight, 0, 0, Brushes.Red, DA, 1.0);
+                DrawCross(dc, FrameWidth / 2, FrameHeight / 2, FrameWidth, FrameHeight, 0, 0, Brushes.Red, centerLineDash, 1.0);
             }
         }
 
