@@ -1175,7 +1175,7 @@ namespace AuroraUIComponent.UserControls
 
             Log.I($"Center[{centerX}, {centerY}], Ratio[{MagnifyRatio}]", "ShowMagnificationWindow");
 
-            double OrigSize = 500 * 1;
+            double OrigSize = 500;
             // The capture square is 500 / ratio canvas pixels. Example: a ratio of 5 captures 100
             // x 100 px and shows it in a 500 px window.
             double capSize = OrigSize / MagnifyRatio;
