@@ -108,8 +108,7 @@ namespace AuroraUIComponent.UserControls
 
             if (IsFlip)
             {
-                ScaleTransform st1 = new ScaleTransform(1, -1);
-                gridAxis.RenderTransform = st1;
+                gridAxis.RenderTransform = new ScaleTransform(1, -1);
 
                 Canvas.SetTop(this.gridAxis, h);
                 Canvas.SetTop(this.tbLabel1, TextMarginAxis1Flip);
@@ -117,8 +116,7 @@ namespace AuroraUIComponent.UserControls
             }
             else
             {
-                ScaleTransform st1 = new ScaleTransform(1, 1);
-                gridAxis.RenderTransform = st1;
+                gridAxis.RenderTransform = new ScaleTransform(1, 1);
 
                 Canvas.SetTop(this.gridAxis, 0);
                 Canvas.SetTop(this.tbLabel1, h - TextMarginAxis1NoFlip);
