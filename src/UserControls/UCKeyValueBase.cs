@@ -44,7 +44,7 @@ namespace AuroraUIComponent.UserControls
         /// source.
         /// </summary>
         public static readonly DependencyProperty KeyTextSizeProperty =
-            DependencyProperty.Register("KeyTextSize", typeof(double), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata(12.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            DependencyProperty.Register("KeyTextSize", typeof(double), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_FONTSIZE_KEY, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public double KeyTextSize
         {
@@ -53,7 +53,7 @@ namespace AuroraUIComponent.UserControls
         }
 
         public static readonly DependencyProperty ValueTextSizeProperty =
-            DependencyProperty.Register("ValueTextSize", typeof(double), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata(14.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            DependencyProperty.Register("ValueTextSize", typeof(double), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_FONTSIZE_VALUE, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public double ValueTextSize
         {
@@ -66,7 +66,7 @@ namespace AuroraUIComponent.UserControls
         /// sets "0px" when there is no key text.
         /// </summary>
         public static readonly DependencyProperty KeyTextWidthProperty =
-            DependencyProperty.Register("KeyTextWidth", typeof(String), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata("1*", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            DependencyProperty.Register("KeyTextWidth", typeof(String), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_WIDTH_KEY, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public String KeyTextWidth
         {
@@ -75,7 +75,7 @@ namespace AuroraUIComponent.UserControls
         }
 
         public static readonly DependencyProperty ValueTextWidthProperty =
-            DependencyProperty.Register("ValueTextWidth", typeof(String), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata("1*", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+            DependencyProperty.Register("ValueTextWidth", typeof(String), typeof(UCKeyValueBase<TSubClass>), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_WIDTH_VALUE, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         public String ValueTextWidth
         {

@@ -18,18 +18,18 @@ namespace AuroraUIComponent.UserControls.KeyValueBase
 
         public static readonly DependencyProperty KeyTextProperty = DependencyProperty.Register(nameof(KeyText), typeof(string), typeof(UCKeyValueBase), new PropertyMetadata(String.Empty, OnKeyTextChanged));
 
-        public static readonly DependencyProperty KeyTextSizeProperty = DependencyProperty.Register(nameof(KeyTextSize), typeof(double), typeof(UCKeyValueBase), new FrameworkPropertyMetadata(12.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty KeyTextSizeProperty = DependencyProperty.Register(nameof(KeyTextSize), typeof(double), typeof(UCKeyValueBase), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_FONTSIZE_KEY, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-        public static readonly DependencyProperty ValueTextSizeProperty = DependencyProperty.Register(nameof(ValueTextSize), typeof(double), typeof(UCKeyValueBase), new FrameworkPropertyMetadata(14.0, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty ValueTextSizeProperty = DependencyProperty.Register(nameof(ValueTextSize), typeof(double), typeof(UCKeyValueBase), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_FONTSIZE_VALUE, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         /// <summary>
         /// Width is a string such as "1*" rather than a GridLength, so a template can feed it
         /// through a converter into a grid column; the default splits the row evenly between label
         /// and value.
         /// </summary>
-        public static readonly DependencyProperty KeyTextWidthProperty = DependencyProperty.Register(nameof(KeyTextWidth), typeof(string), typeof(UCKeyValueBase), new FrameworkPropertyMetadata("1*", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty KeyTextWidthProperty = DependencyProperty.Register(nameof(KeyTextWidth), typeof(string), typeof(UCKeyValueBase), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_WIDTH_KEY, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
-        public static readonly DependencyProperty ValueTextWidthProperty = DependencyProperty.Register(nameof(ValueTextWidth), typeof(string), typeof(UCKeyValueBase), new FrameworkPropertyMetadata("1*", FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
+        public static readonly DependencyProperty ValueTextWidthProperty = DependencyProperty.Register(nameof(ValueTextWidth), typeof(string), typeof(UCKeyValueBase), new FrameworkPropertyMetadata(UCCommonDef.UCKeyValueCommon.DEFAULT_WIDTH_VALUE, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault));
 
         /// <summary>
         /// The brush defaults are read from Application.Current.Resources once, when the class is
