@@ -20,7 +20,7 @@ namespace AuroraUIComponent.UserControls
         /// </summary>
         public object ValueItem
         {
-            get { return (object)GetValue(ValueItemProperty); }
+            get { return GetValue(ValueItemProperty); }
             set { SetValue(ValueItemProperty, value); }
         }
         /// <summary>

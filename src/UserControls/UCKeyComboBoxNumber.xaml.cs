@@ -19,7 +19,7 @@ namespace AuroraUIComponent.UserControls
         /// </summary>
         public object ValueText
         {
-            get { return (object)GetValue(ValueTextProperty); }
+            get { return GetValue(ValueTextProperty); }
             set { SetValue(ValueTextProperty, value);
             }
         }

@@ -201,7 +201,7 @@ namespace AuroraUIComponent.UserControls
                 }
                 set
                 {
-                    if (ValueType == typeof(double)) DoubleValue = (double)value;
+                    if (ValueType == typeof(double)) DoubleValue = value;
                     else if (ValueType == typeof(int)) IntValue = (int)value;
                 }
             }

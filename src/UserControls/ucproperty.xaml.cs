@@ -42,7 +42,7 @@ namespace AuroraUIComponent.UserControls
 
         public object SelectedObject
         {
-            get { return (object)GetValue(SelectedObjectProperty); }
+            get { return GetValue(SelectedObjectProperty); }
             set { SetValue(SelectedObjectProperty, value); }
         }
 
