@@ -47,8 +47,8 @@ namespace AuroraUIComponent.UserControls
         {
             SolidColorBrush colorOff = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF0075"));
             SolidColorBrush colorOn = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#77D970"));
-            Color gray = (Color)ColorConverter.ConvertFromString("#000000"); // Alarm 표시
-            SolidColorBrush alarm = new SolidColorBrush(gray);
+            Color alarmColor = (Color)ColorConverter.ConvertFromString("#000000"); // Alarm 표시
+            SolidColorBrush alarm = new SolidColorBrush(alarmColor);
             bool status = (bool)value;
 
             if (status == false)
@@ -61,7 +61,7 @@ namespace AuroraUIComponent.UserControls
             }
             else
             {
-                return gray;
+                return alarmColor;
             }
         }
 
