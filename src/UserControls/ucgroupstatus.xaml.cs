@@ -196,16 +196,16 @@ namespace AuroraUIComponent.UserControls
             sb[1] = new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color1));
             sb[2] = new SolidColorBrush((Color)ColorConverter.ConvertFromString(Color2));
 
-            Color c0 = (Color)ColorConverter.ConvertFromString("#000000");
+            Color backColor = (Color)ColorConverter.ConvertFromString("#000000");
 
-            SolidColorBrush sc = new SolidColorBrush(c0);
+            SolidColorBrush backBrush = new SolidColorBrush(backColor);
 
             // value must be a boxed int, or the cast throws.
             int status = (int)value;
 
             if (status >= 0 && status < 3) return sb[status];
 
-            return sc;
+            return backBrush;
         }
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
